@@ -10,6 +10,7 @@ public class Dino : MonoBehaviour
 	public enum State
 	{
 		Stop,
+		Idle = Stop,	// the resting state's other name
 		Walk,
 		AutoWalk,
 		FadeToStop,

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TouchScript.Gestures;
-using DG.Tweening;
 using System;
-using TouchScript.Hit;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TouchScript.Gestures;
-using DG.Tweening;
 using System;
 using LitJson;
-using UnityEngine.UI;
-using SimpleJSON;
 
 /// <summary>
 /// Purchase screen. Which buttons show and what Get and Restore do depend on
