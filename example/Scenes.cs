@@ -10,14 +10,14 @@ public static class Scenes
     // A scene's objects stay inactive until all are in place, then wake together, as a scene file loads.
     static List<GameObject> m_Built = new List<GameObject>();
 
-    /// <summary>Builds the first scene's App object and loads Logo.</summary>
-    public static GameObject Boot(ExportType export = ExportType.GoogleFree)
+    /// <summary>Builds the first scene's App object and loads Logo, or the scene a test starts in.</summary>
+    public static GameObject Boot(ExportType export = ExportType.GoogleFree, string scene = "Logo")
     {
         SceneManager.sceneLoaded += (scene, mode) => Build(scene.name);
         GameObject app = Make("App", null, typeof(MgrConfig), typeof(App));
         app.GetComponent<MgrConfig>()._ExportType = export;
         Wake();
-        SceneManager.LoadScene("Logo");
+        SceneManager.LoadScene(scene);
         Host.Frame();
         return app;
     }

@@ -43,8 +43,8 @@ public class Apple : DragObject {
         rigidbody2D.fixedAngle = true;
 
         UIEventListener.Get(gameObject).onClick += delegate (GameObject go) {
-            // && binds tighter than ||, so only the Idle case waits for m_Lock.
-            if (m_Lock && m_MgrScene._Dino._State == Dino.State.Idle || m_MgrScene._Dino._State == Dino.State.Walk || m_MgrScene._Dino._State == Dino.State.FadeToStop) {
+            // Every state waits for m_Lock, so the press that loosens the apple can't also send the dino.
+            if (m_Lock && (m_MgrScene._Dino._State == Dino.State.Idle || m_MgrScene._Dino._State == Dino.State.Walk || m_MgrScene._Dino._State == Dino.State.FadeToStop)) {
                 App.MgrTool.TweenPress(gameObject, 0.2f, 1.2f);
                 App.MgrAudio.Play("touch_blinking");
                 BeClick();

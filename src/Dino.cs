@@ -76,15 +76,16 @@ public class Dino : MonoBehaviour
 					// Eat and Jump cannot be interrupted by an auto-walk; because this returns
 					// before m_State is set, the request is dropped.
 					if(m_State == State.Eat || m_State == State.Jump)	{	return;	}
+					// LostControl sees the old state here, because m_State is only updated after
+					// the switch, so a Walk becomes FadeToStop before the AutoWalk is stored; the
+					// stop it starts is cancelled just below.
+					LostControl();
 					StopAllCoroutines();
 					iTween.Stop(gameObject);
 					m_Rigidbody2D.velocity = Vector2.zero;
 					m_Rigidbody2D.angularDrag = 1.5f;
 					m_Animator.speed = 1f;
 					m_CurrentSpeed = m_TargetSpeed;
-					// LostControl sees the old state here, because m_State is only updated after
-					// the switch, so a Walk becomes FadeToStop before the AutoWalk is stored.
-					LostControl();
 					App.MgrAudio.Stop("water_splash_loop2");
 					if(m_WalkAudio)
 					{	m_WalkAudio.Stop();	}

@@ -48,9 +48,8 @@ public class ShengDan : DragObject {
         m_Animator = GetComponent<Animator>();
         m_Father = GetComponentInParent<ShengDanShu>();
         UIEventListener.Get(gameObject).onClick += delegate (GameObject go) {
-            // && binds tighter than ||, so a walking or stopping dinosaur passes even while m_Lock
-            // is still false; only Idle needs the lock.
-            if (m_Lock && m_MgrScene._Dino._State == Dino.State.Idle || m_MgrScene._Dino._State == Dino.State.Walk || m_MgrScene._Dino._State == Dino.State.FadeToStop) {
+            // Every state waits for m_Lock, so the press that knocks it loose can't also start the walk.
+            if (m_Lock && (m_MgrScene._Dino._State == Dino.State.Idle || m_MgrScene._Dino._State == Dino.State.Walk || m_MgrScene._Dino._State == Dino.State.FadeToStop)) {
                 App.MgrTool.TweenPress(gameObject, 0.2f, 1.2f);
                 App.MgrAudio.Play("touch_blinking");
                 BeClick();

@@ -27,11 +27,7 @@ public abstract class World : IDisposable
     /// <summary>Boots the App object and loads a scene as the start does, up to its first frame.</summary>
     protected static void Boot(string scene = null, ExportType export = ExportType.GoogleFree)
     {
-        Scenes.Boot(export);
-        if (scene == null)
-            return;
-        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
-        Host.Frame();
+        Scenes.Boot(export, scene ?? "Logo");
     }
 
     protected static T Find<T>() where T : UnityEngine.Object
