@@ -1,5 +1,5 @@
 // Stands in for NGUI's UIPopupList, EventDelegate and Localization: a chosen value that runs its
-// change callbacks, and the languages of a CSV table with the choice kept in PlayerPrefs.
+// change callbacks, and the languages of a CSV table's header with the choice kept in PlayerPrefs.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -44,9 +44,7 @@ public static class Localization
 {
 	public static string[] knownLanguages;
 
-	static Dictionary<string, string[]> s_Table = new Dictionary<string, string[]> ();
-
-	static Localization () { Host.OnReset += () => { knownLanguages = null; s_Table.Clear (); }; }
+	static Localization () { Host.OnReset += () => knownLanguages = null; }
 
 	public static string language
 	{
@@ -54,27 +52,13 @@ public static class Localization
 		set { PlayerPrefs.SetString ("Language", value); }
 	}
 
-	/// <summary>Reads "KEY,English,Chinese..." then one "key,text,text..." line per key.</summary>
+	/// <summary>Takes the languages from a table's header, "KEY,English,Chinese...".</summary>
 	public static bool LoadCSV (string text)
 	{
-		string[] lines = text.Replace ("\r", "").Split ('\n');
-		string[] header = lines[0].Split (',');
+		string[] header = text.Split ('\n')[0].Trim ().Split (',');
 		if (header.Length < 2) return false;
 		knownLanguages = new string[header.Length - 1];
 		System.Array.Copy (header, 1, knownLanguages, 0, knownLanguages.Length);
-		for (int i = 1; i < lines.Length; i++)
-		{
-			string[] row = lines[i].Split (',');
-			if (row.Length > 1) s_Table[row[0]] = row;
-		}
 		return true;
-	}
-
-	/// <summary>The key's text in the current language, else the key.</summary>
-	public static string Get (string key)
-	{
-		string[] row;
-		int i = knownLanguages != null ? System.Array.IndexOf (knownLanguages, language) + 1 : 0;
-		return s_Table.TryGetValue (key, out row) && i > 0 && i < row.Length ? row[i] : key;
 	}
 }

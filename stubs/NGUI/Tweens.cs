@@ -112,40 +112,39 @@ public class TweenAlpha : UITweener
 	}
 }
 
-public class TweenScale : UITweener
-{
-	public Vector3 from = Vector3.one;
-	public Vector3 to = Vector3.one;
-
-	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
-
-	protected override void OnUpdate (float factor) { value = Vector3.Lerp (from, to, factor); }
-
-	public static TweenScale Begin (GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale t = Begin<TweenScale> (go, duration);
-		t.from = t.value;
-		t.to = scale;
-		return Armed (t);
-	}
-}
-
-public class TweenPosition : UITweener
+// TweenScale and TweenPosition: a Vector3 of the transform, from one value to another.
+public abstract class TweenVector3 : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
 
-	public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
+	public abstract Vector3 value { get; set; }
 
 	protected override void OnUpdate (float factor) { value = Vector3.Lerp (from, to, factor); }
 
-	public static TweenPosition Begin (GameObject go, float duration, Vector3 pos)
+	protected static T Begin<T> (GameObject go, float duration, Vector3 target) where T : TweenVector3
 	{
-		TweenPosition t = Begin<TweenPosition> (go, duration);
+		T t = Begin<T> (go, duration);
 		t.from = t.value;
-		t.to = pos;
+		t.to = target;
 		return Armed (t);
 	}
+}
+
+public class TweenScale : TweenVector3
+{
+	public TweenScale () { from = to = Vector3.one; }
+
+	public override Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
+
+	public static TweenScale Begin (GameObject go, float duration, Vector3 scale) { return Begin<TweenScale> (go, duration, scale); }
+}
+
+public class TweenPosition : TweenVector3
+{
+	public override Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
+
+	public static TweenPosition Begin (GameObject go, float duration, Vector3 pos) { return Begin<TweenPosition> (go, duration, pos); }
 }
 
 public class TweenRotation : UITweener

@@ -9,20 +9,10 @@ namespace UnityEngine {
 		public Color (float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
 		public static Color red => new Color(1, 0, 0);
-		public static Color green => new Color(0, 1, 0);
 		public static Color blue => new Color(0, 0, 1);
 		public static Color white => new Color(1, 1, 1);
-		public static Color black => new Color(0, 0, 0);
 		public static Color yellow => new Color(1, 0.921568632f, 0.0156862754f);
-		public static Color clear => new Color(0, 0, 0, 0);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 
-		public static Color Lerp (Color x, Color y, float t) {
-			t = Mathf.Clamp01(t);
-			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		}
-
-		public static Color operator * (Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
 		public static bool operator == (Color x, Color y) {
 			float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
 			return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;

@@ -46,11 +46,6 @@ namespace UnityEngine {
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		public static float Angle (Quaternion a, Quaternion b) {
-			float d = Dot(a, b);
-			return d > 0.999999f ? 0 : (float)(Math.Acos(Math.Min(Math.Abs(d), 1)) * 360 / Math.PI);
-		}
-
 		public static Quaternion Lerp (Quaternion a, Quaternion b, float t) {
 			t = Mathf.Clamp01(t);
 			if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);

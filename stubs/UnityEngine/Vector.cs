@@ -10,8 +10,6 @@ namespace UnityEngine {
 		public static Vector2 zero => new Vector2(0, 0);
 		public static Vector2 one => new Vector2(1, 1);
 		public static Vector2 up => new Vector2(0, 1);
-		public static Vector2 down => new Vector2(0, -1);
-		public static Vector2 left => new Vector2(-1, 0);
 		public static Vector2 right => new Vector2(1, 0);
 
 		public float sqrMagnitude => x * x + y * y;
@@ -19,7 +17,6 @@ namespace UnityEngine {
 		public Vector2 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
 
 		public static float Distance (Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static Vector2 Lerp (Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
 		public static Vector2 operator + (Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator - (Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -52,15 +49,9 @@ namespace UnityEngine {
 		public static Vector3 forward => new Vector3(0, 0, 1);
 		public static Vector3 back => new Vector3(0, 0, -1);
 
-		public float this[int i] {
-			get { switch (i) { case 0: return x; case 1: return y; case 2: return z; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-			set { switch (i) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-		}
-
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
-		public void Normalize () { this = normalized; }
 		public void Scale (Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 
 		public static float Distance (Vector3 a, Vector3 b) => (a - b).magnitude;
@@ -68,13 +59,6 @@ namespace UnityEngine {
 		public static Vector3 Cross (Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Scale (Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Lerp (Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-		public static float Angle (Vector3 from, Vector3 to) => (float)Math.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1, 1)) * Mathf.Rad2Deg;
-
-		public static Vector3 MoveTowards (Vector3 current, Vector3 target, float maxDelta) {
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			return m <= maxDelta || m == 0 ? target : current + d / m * maxDelta;
-		}
 
 		public static Vector3 operator + (Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -95,8 +79,5 @@ namespace UnityEngine {
 
 		public Vector4 (float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		public static Vector4 zero => new Vector4(0, 0, 0, 0);
-		public static implicit operator Vector4 (Vector3 v) => new Vector4(v.x, v.y, v.z, 0);
-		public static implicit operator Vector3 (Vector4 v) => new Vector3(v.x, v.y, v.z);
 	}
 }
