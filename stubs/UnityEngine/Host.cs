@@ -90,8 +90,6 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static IEnumerable<Component> SceneComponents () { return Components<Component> (); }
-
 		static void Broadcast (string message)
 		{
 			foreach (MonoBehaviour b in Components<MonoBehaviour> ())

@@ -69,7 +69,7 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType (Type type)
 		{
-			foreach (Component c in Host.SceneComponents ())
+			foreach (Component c in Host.Components<Component> ())
 				if (type.IsInstanceOfType (c)) return c;
 			return null;
 		}
@@ -77,7 +77,7 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T> () where T : Object
 		{
 			var list = new List<T> ();
-			foreach (Component c in Host.SceneComponents ())
+			foreach (Component c in Host.Components<Component> ())
 				if (c is T t) list.Add (t);
 			return list.ToArray ();
 		}
