@@ -75,7 +75,7 @@ public static class Scenes
 
     static Transform UIRoot()
     {
-        return Make("UI Root", null, typeof(UIRoot)).transform;
+        return Make("UI Root", null, typeof(UIRoot), typeof(UIPanel)).transform;
     }
 
     static void BuildTitle()

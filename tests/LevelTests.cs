@@ -383,7 +383,7 @@ public class LevelTests : World
         var meet = Scenes.Make("Meet", egg.transform, Anim, typeof(Meet)).GetComponent<Meet>();
         meet.m_Mask = Kid(egg);
         meet.m_Mask.SetActive(false);
-        var panel = Find<UIRoot>().gameObject.AddComponent<UIPanel>();
+        var panel = Find<UIRoot>().GetComponent<UIPanel>();
         Go();
         Assert.False(meet.GetComponent<Animator>().enabled);
         D.SendMessage("OnTriggerStay2D", egg.collider2D);
@@ -395,10 +395,12 @@ public class LevelTests : World
         Host.Run(0.1f);
         Assert.False(D.gameObject.activeSelf);
         // The Meet animation's last event.
+        Assert.Equal(1, panel.alpha);
         meet.SendMessage("MeetEnd");
         Assert.True(meet.m_Mask.activeSelf && On("leavel_complete"));
-        Host.Run(2.9f);
+        Host.Run(0.3f);
         Assert.Equal(0, panel.alpha);
+        Host.Run(2.6f);
         Assert.Equal("E_1", Scene);
         Host.Run(0.1f);
         Assert.Equal("Title", Scene);

@@ -85,15 +85,13 @@ public class UIScrollView : MonoBehaviour { }
 
 public class UIDragObject : MonoBehaviour
 {
-	public Transform target;
-
-	// Moves the target by the drag, taken from screen pixels to world units.
+	// Moves the object by the drag, taken from screen pixels to world units.
 	void OnDrag (Vector2 delta)
 	{
 		if (!enabled) return;
 		Camera cam = UICamera.currentCamera != null ? UICamera.currentCamera : Camera.main;
 		Vector3 move = cam.ScreenPointToRay (delta).origin - cam.ScreenPointToRay (Vector3.zero).origin;
-		(target != null ? target : transform).position += move;
+		transform.position += move;
 	}
 }
 

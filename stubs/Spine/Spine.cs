@@ -83,8 +83,6 @@ namespace Spine {
 			points = new float[frameCount * SEGMENTS * 2];
 		}
 
-		public int FrameCount { get { return types.Length; } }
-
 		public void SetLinear (int frameIndex) {
 			types[frameIndex] = LINEAR;
 		}

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public void SetBool (string name, bool value) { m_Parameters[name] = value; }
 		public bool GetBool (string name) { return m_Parameters.TryGetValue (name, out object v) && (bool)v; }
 		public void SetInteger (string name, int value) { m_Parameters[name] = value; }
-		public int GetInteger (string name) { return m_Parameters.TryGetValue (name, out object v) ? (int)v : 0; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo (int layerIndex)
 		{

@@ -47,7 +47,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log (object message) { Application.Log (message + "", string.Empty, LogType.Log); }
-		public static void LogWarning (object message) { Application.Log (message + "", string.Empty, LogType.Warning); }
 		public static void LogError (object message) { Application.Log (message + "", string.Empty, LogType.Error); }
 		public static void LogException (Exception exception) { Application.Log (exception.GetType ().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception); }
 		public static void DrawRay (Vector3 start, Vector3 dir, Color color) { }

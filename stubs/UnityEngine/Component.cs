@@ -51,14 +51,11 @@ namespace UnityEngine
 				if (m_Awoken && gameObject.activeInHierarchy) Host.EnabledChanged (this);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine (IEnumerator routine) { return Host.StartCoroutine (this, routine); }
-		public void StopCoroutine (Coroutine routine) { if (routine != null) routine.m_Done = true; }
 		public void StopAllCoroutines () { Host.StopCoroutines (this); }
 		public void Invoke (string methodName, float time) { Host.StartCoroutine (this, Host.Invoke (this, methodName, time)); }
 	}
@@ -87,6 +84,5 @@ namespace UnityEngine
 		internal bool m_Done;
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 	}
 }

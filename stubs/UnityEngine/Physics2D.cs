@@ -43,7 +43,6 @@ namespace UnityEngine
 
 		public void Sleep () { m_Sleeping = true; }
 		public void WakeUp () { m_Sleeping = false; }
-		public bool IsSleeping () { return m_Sleeping; }
 
 		// One fixed step: forces and gravity change the velocity, the velocity moves the body.
 		internal void Step (float dt)
@@ -92,7 +91,6 @@ namespace UnityEngine
 	public sealed class HingeJoint2D : Behaviour
 	{
 		public JointAngleLimits2D limits;
-		public bool useLimits;
 	}
 
 	/// <summary>A contact the host reports to both bodies' scripts.</summary>
@@ -108,7 +106,6 @@ namespace UnityEngine
 		public Vector2 relativeVelocity { get; private set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public static class Physics2D
@@ -159,6 +156,5 @@ namespace UnityEngine
 			"Rope", "Ignore", "Dino", "Tortoise", "Water Ignore" };
 
 		public static int NameToLayer (string layerName) { return string.IsNullOrEmpty (layerName) ? -1 : Array.IndexOf (s_Layers, layerName); }
-		public static string LayerToName (int layer) { return layer >= 0 && layer < s_Layers.Length ? s_Layers[layer] : string.Empty; }
 	}
 }
