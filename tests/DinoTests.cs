@@ -261,7 +261,7 @@ public class DinoTests : World
             Scenes.Tap(h.gameObject);
         Until(S.Scare);
         Assert.InRange(D.transform.position.x, 16.5f, 17.5f);
-        Assert.True(h.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Open"));
+        Assert.True(Is(h.transform, "Open"));
     }
 
     [Theory]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Random = UnityEngine.Random;
 
@@ -32,15 +31,7 @@ public class LevelTests : World
 
     static void Go() { Scenes.Wake(); Host.Frame(); }
 
-    static string Scene { get { return SceneManager.GetActiveScene().name; } }
-
-    static AudioSource Snd(string n)
-    {
-        Transform t = App.MgrAudio.transform.Find(n);
-        return t ? t.GetComponent<AudioSource>() : null;
-    }
-
-    static bool On(string n) { AudioSource s = Snd(n); return s && s.isPlaying; }
+    static bool On(string n) { AudioSource s = Source(n); return s && s.isPlaying; }
 
     static void Send(object o, string m, object a) { (o as GameObject ?? ((Component)o).gameObject).SendMessage(m, a); }
 
@@ -49,8 +40,6 @@ public class LevelTests : World
     void Stay(object o) { Send(o, "OnTriggerStay2D", D.collider2D); }
 
     void Hit(object o, Component c = null, Vector2 v = default(Vector2)) { Send(o, "OnCollisionEnter2D", new Collision2D((c ?? D).collider2D, v)); }
-
-    static bool Is(Component c, string s) { return c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(s); }
 
     static FingerDownEvent Down(float x) { return new FingerDownEvent { Finger = new FingerGestures.Finger { Position = new Vector2(x, 384) } }; }
 
@@ -124,7 +113,7 @@ public class LevelTests : World
         Assert.Equal(0, dd._LeftHinge.limits.max + dd._RightHinge.limits.max);
         Assert.Equal(1, body.gravityScale);
         Assert.False(sw);
-        Assert.Null(Snd("wood_rotate"));
+        Assert.Null(Source("wood_rotate"));
 
         body.gravityScale = 0;
         body.velocity = Vector2.zero;
@@ -349,10 +338,10 @@ public class LevelTests : World
         Scenes.Tap(fr.gameObject);
         Assert.True(!fr.GetComponent<HingeJoint2D>().enabled && On("take_it"));
         Enter(fr, water);
-        Assert.Equal(0.5f, Snd("water_down").time);
+        Assert.Equal(0.5f, Source("water_down").time);
         Host.SetVisible(ball.renderer, true);
         Hit(ball, null, new Vector2(5, 0));
-        Assert.Equal(0.5f, Snd("rubber_ball").volume);
+        Assert.Equal(0.5f, Source("rubber_ball").volume);
 
         Random.InitState(7);
         int n = 0;

@@ -1,18 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ScreenTests : World
 {
-    static string Scene => SceneManager.GetActiveScene().name;
-
     static bool Unlocked => App.MgrData._IslandUnlock[1] || App.MgrData._IslandUnlock[2] || App.MgrData._IslandUnlock[3];
-
-    static AudioSource Sound(string name) => App.MgrAudio.transform.Find(name).GetComponent<AudioSource>();
-
-    static bool Plays(GameObject go, string state) => go.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
 
     static bool Free(Dino dino) => dino.GetComponent<UIDragObject>().enabled;
 
@@ -22,20 +15,6 @@ public class ScreenTests : World
         Boot("E_2", export);
         Host.Run(3.1f);
         return Find<UnlockView>();
-    }
-
-    // The gate just opened, started.
-    static NumLockView Gate()
-    {
-        Host.Frame();
-        return Find<NumLockView>();
-    }
-
-    // The answer a player finds by adding the two numbers shown.
-    static GameObject Right(NumLockView g)
-    {
-        string sum = (int.Parse(g._AddNum1.text) + int.Parse(g._AddNum2.text)).ToString();
-        return g._Anses[System.Array.FindIndex(g._AnsNums, l => l.text == sum)];
     }
 
     static void Pass()
@@ -67,7 +46,7 @@ public class ScreenTests : World
         Boot("Title");
         Host.Run(1f);
         var t = Find<MS_Title>();
-        Assert.True(Sound("index_loop").isPlaying && Sound("index_loop").loop);
+        Assert.True(Source("index_loop").isPlaying && Source("index_loop").loop);
         Assert.Equal(-5f, t._Map1.position.x, 2);
         Assert.Equal(105f, t._Map2.position.x, 2);
         t._Map1.position = new Vector3(-109.95f, 0, 0);
@@ -76,7 +55,7 @@ public class ScreenTests : World
         Assert.Equal(t._Map2.position.x + 110, t._Map1.position.x, 3);
         Assert.Equal(-3f, t._Dino.position.x, 3);
         UICamera.Notify(t._Play, "OnPress", true);
-        Assert.True(Sound("index_press").isPlaying);
+        Assert.True(Source("index_press").isPlaying);
         Assert.False(t._Play.GetComponent<Animator>().enabled);
         Host.Run(0.1f);
         Assert.NotEqual(0f, t._Play.transform.localEulerAngles.z);
@@ -100,7 +79,7 @@ public class ScreenTests : World
         for (int i = 0; i < 4; i++)
         {
             s._Dino.SendMessage("AE_Button" + (i + 1));
-            Assert.True(Plays(buttons[i], "Appear"));
+            Assert.True(Is(buttons[i].transform, "Appear"));
         }
         Assert.True(s._Locks[1].activeSelf);
         App.MgrScene.Unlock();
@@ -112,7 +91,7 @@ public class ScreenTests : World
         while (hands.Count < 12 && Time.time < 100)
         {
             Host.Frame();
-            if (Plays(s._Dino, "Hand"))
+            if (Is(s._Dino.transform, "Hand"))
             {
                 hands.Add(Time.time);
                 s._Dino.GetComponent<Animator>().Play("Idle");
@@ -124,8 +103,8 @@ public class ScreenTests : World
         for (int i = 1; i < hands.Count; i++)
             Assert.InRange(hands[i] - hands[i - 1], 3f, 8.01f);
         Scenes.Tap(s._Button3);
-        Assert.True(Sound("stage_click").isPlaying);
-        Assert.True(Plays(s._Button3, "Click"));
+        Assert.True(Source("stage_click").isPlaying);
+        Assert.True(Is(s._Button3.transform, "Click"));
         Host.Run(0.48f);
         Assert.Equal("Select", Scene);
         Scenes.Tap(s._Button1);
@@ -314,7 +293,7 @@ public class ScreenTests : World
         App.MgrPrefab.CreateNumLockView(() => n++);
         var g = Gate();
         Scenes.Tap(g._Anses.First(a => a != Right(g)));
-        Assert.True(Plays(g.gameObject, "Shake"));
+        Assert.True(Is(g, "Shake"));
         Host.Run(0.58f);
         Assert.True(g);
         Host.Frame();

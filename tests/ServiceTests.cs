@@ -67,10 +67,7 @@ public class ServiceTests : World, IClassFixture<AdServer>
 
     static void Pass()
     {
-        Host.Frame();
-        var gate = Find<NumLockView>();
-        string sum = (int.Parse(gate._AddNum1.text) + int.Parse(gate._AddNum2.text)).ToString();
-        GameObject ans = gate._Anses[Array.FindIndex(gate._AnsNums, l => l.text == sum)];
+        GameObject ans = Right(Gate());
         UICamera.Notify(ans, "OnPress", true);
         UICamera.Notify(ans, "OnPress", false);
         Host.Run(0.6f);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,5 +34,30 @@ public abstract class World : IDisposable
     protected static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    protected static string Scene => SceneManager.GetActiveScene().name;
+
+    // The source MgrAudio plays that sound on, or null before it first plays.
+    protected static AudioSource Source(string name)
+    {
+        Transform t = App.MgrAudio.transform.Find(name);
+        return t ? t.GetComponent<AudioSource>() : null;
+    }
+
+    protected static bool Is(Component c, string state) => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
+
+    // The parental gate just opened, started.
+    protected static NumLockView Gate()
+    {
+        Host.Frame();
+        return Find<NumLockView>();
+    }
+
+    // The answer a player finds by adding the two numbers shown.
+    protected static GameObject Right(NumLockView g)
+    {
+        string sum = (int.Parse(g._AddNum1.text) + int.Parse(g._AddNum2.text)).ToString();
+        return g._Anses[Array.FindIndex(g._AnsNums, l => l.text == sum)];
     }
 }

@@ -84,20 +84,15 @@ public class TweenAlpha : UITweener
 			UIWidget w = GetComponent<UIWidget> ();
 			if (w != null) return w.alpha;
 			UIPanel p = GetComponent<UIPanel> ();
-			if (p != null) return p.alpha;
-			SpriteRenderer s = GetComponent<SpriteRenderer> ();
-			if (s != null) return s.color.a;
-			return renderer != null ? renderer.material.color.a : 1f;
+			return p != null ? p.alpha : Tint.Get (gameObject).a;
 		}
 		set
 		{
 			UIWidget w = GetComponent<UIWidget> ();
 			UIPanel p = GetComponent<UIPanel> ();
-			SpriteRenderer s = GetComponent<SpriteRenderer> ();
 			if (w != null) w.alpha = value;
 			else if (p != null) p.alpha = value;
-			else if (s != null) { Color c = s.color; c.a = value; s.color = c; }
-			else if (renderer != null) { Color c = renderer.material.color; c.a = value; renderer.material.color = c; }
+			else Tint.SetAlpha (gameObject, value);
 		}
 	}
 

@@ -29,6 +29,9 @@ public class UICamera : MonoBehaviour
 		};
 	}
 
+	// The camera the touches go through: the one set for them, else the main camera.
+	internal static Camera currentOrMainCamera { get { return currentCamera != null ? currentCamera : Camera.main; } }
+
 	/// <summary>Sends the message to the object when it is active.</summary>
 	public static void Notify (GameObject go, string funcName, object obj)
 	{
@@ -38,8 +41,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>Sets hoveredObject to the first 2D collider under the current touch, on the z = 0 plane.</summary>
 	public static void GetHoverdObject ()
 	{
-		Camera cam = currentCamera != null ? currentCamera : Camera.main;
-		Ray ray = cam.ScreenPointToRay (currentTouch.pos);
+		Ray ray = currentOrMainCamera.ScreenPointToRay (currentTouch.pos);
 		Vector3 o = ray.origin, d = ray.direction;
 		Vector2 point = d.z != 0f ? o - d * (o.z / d.z) : o;
 		Collider2D[] hits = Physics2D.OverlapPointAll (point);

@@ -73,7 +73,7 @@ public class UIAnchor : MonoBehaviour
 	// Puts the object on its side of the camera's view, keeping its z.
 	void Update ()
 	{
-		Camera cam = UICamera.currentCamera != null ? UICamera.currentCamera : Camera.main;
+		Camera cam = UICamera.currentOrMainCamera;
 		if (cam == null) return;
 		Vector3 p = cam.ScreenPointToRay (new Vector3 (s_X[(int)side] * Screen.width, s_Y[(int)side] * Screen.height, 0f)).origin;
 		p.z = transform.position.z;
@@ -89,7 +89,7 @@ public class UIDragObject : MonoBehaviour
 	void OnDrag (Vector2 delta)
 	{
 		if (!enabled) return;
-		Camera cam = UICamera.currentCamera != null ? UICamera.currentCamera : Camera.main;
+		Camera cam = UICamera.currentOrMainCamera;
 		Vector3 move = cam.ScreenPointToRay (delta).origin - cam.ScreenPointToRay (Vector3.zero).origin;
 		transform.position += move;
 	}

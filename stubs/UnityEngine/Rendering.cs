@@ -38,6 +38,25 @@ namespace UnityEngine
 
 	public sealed class ParticleSystemRenderer : Renderer { }
 
+	// The color that the plugins' fades change: the sprite's, else the material's.
+	internal static class Tint
+	{
+		internal static Color Get (GameObject go)
+		{
+			SpriteRenderer s = go.GetComponent<SpriteRenderer> ();
+			return s != null ? s.color : go.renderer != null ? go.renderer.material.color : Color.white;
+		}
+
+		internal static void SetAlpha (GameObject go, float a)
+		{
+			Color c = Get (go);
+			c.a = a;
+			SpriteRenderer s = go.GetComponent<SpriteRenderer> ();
+			if (s != null) s.color = c;
+			else if (go.renderer != null) go.renderer.material.color = c;
+		}
+	}
+
 	public static class SortingLayer
 	{
 		static List<string> s_Names = new List<string> { "Default" };

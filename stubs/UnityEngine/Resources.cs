@@ -123,7 +123,7 @@ namespace UnityEngine
 				GameObject go = path.StartsWith ("res:") ? Resources.Load<GameObject> (path.Substring (4)) : root.transform.Find (path)?.gameObject;
 				return t == typeof (GameObject) || t == typeof (Object) || go == null ? go : go.GetComponent (t);
 			}
-			if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition () == typeof (List<>))
+			if (t.IsArray || Serializer.IsList (t))
 			{
 				Type item = t.IsArray ? t.GetElementType () : t.GetGenericArguments ()[0];
 				var list = new List<object> ();

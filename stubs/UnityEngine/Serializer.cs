@@ -34,7 +34,7 @@ namespace UnityEngine
 				|| (t.Namespace == "UnityEngine" && t.IsValueType) || t.IsDefined (typeof (SerializableAttribute), false);
 		}
 
-		static bool IsList (Type t) { return t.IsGenericType && t.GetGenericTypeDefinition () == typeof (List<>); }
+		internal static bool IsList (Type t) { return t.IsGenericType && t.GetGenericTypeDefinition () == typeof (List<>); }
 
 		internal static GameObject Clone (GameObject src, Dictionary<Object, Object> map)
 		{

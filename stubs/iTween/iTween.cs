@@ -110,7 +110,7 @@ public class iTween : MonoBehaviour
 		}
 		else if (m_Kind == Kind.Fade)
 		{
-			m_From = Tint ().a;
+			m_From = Tint.Get (gameObject).a;
 			m_To = Number (m_Args, "alpha", 0f);
 		}
 		else
@@ -124,7 +124,7 @@ public class iTween : MonoBehaviour
 	{
 		if (m_Kind == Kind.Move) transform.position = PointAt (e * m_Length);
 		else if (m_Kind == Kind.Rotate) transform.rotation = Quaternion.Slerp (m_FromRot, m_ToRot, e);
-		else if (m_Kind == Kind.Fade) SetAlpha (Mathf.Lerp (m_From, m_To, e));
+		else if (m_Kind == Kind.Fade) Tint.SetAlpha (gameObject, Mathf.Lerp (m_From, m_To, e));
 		else SendMessage ((string)m_Args["onupdate"], Mathf.Lerp (m_From, m_To, e), SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -138,22 +138,6 @@ public class iTween : MonoBehaviour
 			d -= l;
 		}
 		return m_Points[0];
-	}
-
-	// The sprite's color, else the material's.
-	Color Tint ()
-	{
-		SpriteRenderer s = GetComponent<SpriteRenderer> ();
-		return s != null ? s.color : renderer != null ? renderer.material.color : Color.white;
-	}
-
-	void SetAlpha (float a)
-	{
-		Color c = Tint ();
-		c.a = a;
-		SpriteRenderer s = GetComponent<SpriteRenderer> ();
-		if (s != null) s.color = c;
-		else if (renderer != null) renderer.material.color = c;
 	}
 }
 
