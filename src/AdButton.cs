@@ -23,6 +23,11 @@ public class AdButton : MonoBehaviour
                     AdView.Message = LitJson.JsonMapper.ToObject<AdMessage>(www.text);
                 }
             }
+            if (AdView.Message == null)
+            {
+                GameObject.Destroy(gameObject);
+                yield break;
+            }
             if (AdView.Message.Type == 0)
             {
                 switch (App.MgrConfig._ExportType)
@@ -100,7 +105,7 @@ public class AdButton : MonoBehaviour
                     if (App.MgrConfig._AppID == appIDs[i]) 
                         appIDs.Remove(appIDs[i]);
                 }
-                if (AdView._MaxNum != 0)
+                if (AdView._MaxNum != 0 && appIDs.Count != 0)
                 {
                     while (appIDs.Count > AdView._MaxNum)
                     {
@@ -145,9 +150,10 @@ public class AdButton : MonoBehaviour
                         if (string.IsNullOrEmpty(wwwIco.error))
                         {
                             UITexture uitex = _Button.GetComponent<UITexture>();
-                            uitex.mainTexture = wwwIco.texture;
-                            uitex.height = wwwIco.texture.height / 2;
-                            uitex.width = wwwIco.texture.width / 2;
+                            Texture2D tex = wwwIco.texture;
+                            uitex.mainTexture = tex;
+                            uitex.height = tex.height / 2;
+                            uitex.width = tex.width / 2;
                             _Tween.enabled = true;
                         }
                     }

@@ -38,9 +38,10 @@ public class AdItem : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {
-                m_Tex.mainTexture = www.texture;
-                m_Tex.width = www.texture.width;
-                m_Tex.height = www.texture.height;
+                Texture2D tex = www.texture;
+                m_Tex.mainTexture = tex;
+                m_Tex.width = tex.width;
+                m_Tex.height = tex.height;
                 this.GetComponent<BoxCollider2D>().size = new Vector2(m_Tex.width, m_Tex.height);
                 Destroy(_Empty.gameObject);
                 Destroy(_Loading);

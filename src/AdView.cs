@@ -6,7 +6,7 @@ public class AdView : MonoBehaviour
     public static int _MaxNum;
     public static string AdUrlRoot = "http://brinebex.example/AD/";
     public static AdMessage Message;
-    public static List<int> RandomList;
+    public static List<int> RandomList = new List<int>();
 
     public GameObject _Root;
     public GameObject _AdItem;

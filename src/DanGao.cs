@@ -73,9 +73,8 @@ public class DanGao : MonoBehaviour
                     }
                     else
                     {
-                        // Assumes m_Cakes is not empty here; the cake just made was added above
-                        // unless Delete removed it.
-                        if (m_Cakes[m_Cakes.Count - 1])
+                        // m_Cakes is empty when the cake just made was eaten and Delete removed it.
+                        if (m_Cakes.Count > 0 && m_Cakes[m_Cakes.Count - 1])
                         {
                             m_Cakes[m_Cakes.Count - 1].GetComponent<Food>().SetStartSort(25);
                         }

@@ -502,9 +502,10 @@ public class Dino : MonoBehaviour
 
 	public void WalkToFerry(Vector3 pos,System.Action handle = null, bool checkDirection = true)
 	{
-		// m_WalkAudio must be non-null here; this method is reached only after a walk or auto-walk
-		// has started a sound.
-		m_WalkAudio.Stop();
+		// m_WalkAudio is still null when no ground sound has played yet, as for a drop onto the
+		// tortoise after a drag over soil.
+		if(m_WalkAudio)
+		{	m_WalkAudio.Stop();	}
 		m_WalkToHandle = handle;
 		if(checkDirection)
 		{
@@ -535,7 +536,6 @@ public class Dino : MonoBehaviour
 	bool m_LostControl;
 	public void LostControl()
 	{
-		m_LostControl = true;
 		// Turns the drag component off before OnDragEnd so it cannot restart a drag.
 		m_Drag.enabled = false;
 		if(_State == State.Drag)
@@ -544,6 +544,8 @@ public class Dino : MonoBehaviour
 			OnDragEnd();
 		}else if(_State == State.Walk)
 		{	_State = State.FadeToStop;	}
+		// Set after the drop, which OnDragEnd skips without control.
+		m_LostControl = true;
 	}
 
 	public void EnableControl()
@@ -599,7 +601,7 @@ public class Dino : MonoBehaviour
 				m_Animator.Play("FallDownEnd");
 				_State = State.Stop;
 				App.MgrAudio.Play("into_water",false,1f,1f).time = 0.2f;
-			}else if(_State == State.Jump)
+			}else if(_State == State.JumpFly)
 			{	_State = State.Slide;	}
 			break;
 		case "Soil":

@@ -12,6 +12,8 @@ public class DoubleDoor : MonoBehaviour
     private MS_Exp m_MgrScene;
     #endregion
 
+    private bool m_Open;
+
     void Start()
     {
         m_MgrScene = App.MgrScene as MS_Exp;
@@ -27,8 +29,9 @@ public class DoubleDoor : MonoBehaviour
             {
                 // Opens only when the dino's horizontal speed is under 3, not while it runs
                 // through.
-                if (Mathf.Abs(m_MgrScene._Dino.rigidbody2D.velocity.x) < 3f)
+                if (Mathf.Abs(m_MgrScene._Dino.rigidbody2D.velocity.x) < 3f && !m_Open)
                 {
+                    m_Open = true;
                     App.MgrAudio.Play("open_container_plastic", false, 1f, 1f);
                     JointAngleLimits2D limit = new JointAngleLimits2D();
                     limit.max = 90f;
@@ -40,8 +43,7 @@ public class DoubleDoor : MonoBehaviour
                     // Extra gravity keeps the dino settled while the doors open; Reset sets it
                     // back to 1.
                     m_MgrScene._Dino.rigidbody2D.gravityScale = 3f;
-                    // Each Stay frame that passes the check queues another Reset two seconds
-                    // later.
+                    // Only the Stay frame that opens them queues the Reset two seconds later.
                     App.MgrTool.YieldMethod(2f, () => Reset());
                 }
             }
@@ -50,6 +52,7 @@ public class DoubleDoor : MonoBehaviour
 
     private void Reset()
     {
+        m_Open = false;
         App.MgrAudio.Play("open_container_plastic", false, 1f, 1f);
         JointAngleLimits2D limit = new JointAngleLimits2D();
         limit.max = 0f;

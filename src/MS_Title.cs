@@ -20,9 +20,9 @@ public class MS_Title : MgrScene
 	// Use this for initialization
 	void Start ()
 	{
-		// Only SystemLanguage.Chinese shows the Chinese title. Every other language shows the
-		// English one.
-		if (Application.systemLanguage == SystemLanguage.Chinese)
+		// Chinese, or the ChineseSimplified that devices report, shows the Chinese title. Every
+		// other language shows the English one.
+		if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified)
 		{
 			_TitleCn.SetActive (true);
 			_TitleEn.SetActive (false);

@@ -27,7 +27,7 @@ public class NumLockView : MonoBehaviour
     void Start()
     {
         InitData();
-        if (Application.systemLanguage == SystemLanguage.Chinese)
+        if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified)
         {
             _HiCn.SetActive(true);
             _HiEn.SetActive(false);

@@ -13,7 +13,7 @@ public class QuitApp : MonoBehaviour
     private BackType _BackType = BackType.Title;
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (_BackType == BackType.Quit)
             {

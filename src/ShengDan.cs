@@ -96,6 +96,8 @@ public class ShengDan : DragObject {
     /// that tween finish.
     /// </summary>
     void BeEat() {
+        // A neighbour a red ball takes along leaves the tree's swing list too.
+        m_Father.Remove(this);
         m_MgrScene._Dino._State = Dino.State.Eat;
         App.MgrTool.YieldMethod(0.3f, delegate () {
             this.collider2D.enabled = false;

@@ -161,8 +161,7 @@ public class SpriteAnimation : MonoBehaviour
 		{
 			_TempDelta += Time.deltaTime;
 
-			// m_FixedDeltas needs an entry for every frame index. A single delta entry never
-			// advances.
+			// m_FixedDeltas holds an entry for every frame index, as RebuildSpriteList sees to.
 			if (m_FixedDeltas.Length > 1 && _TempDelta > m_FixedDeltas[_Index])
 			{
 				_TempDelta = 0;
@@ -199,7 +198,8 @@ public class SpriteAnimation : MonoBehaviour
 							Stop ();
 						}
 
-						_Index = m_StartFrame;
+						// Backward play wraps to the last frame.
+						_Index = _SpriteNames.Count - 1;
 						_Active = m_Loop;
 					}
 				}
@@ -253,9 +253,9 @@ public class SpriteAnimation : MonoBehaviour
 			_SpriteNames.Sort();
 		}
 
-		// Deltas are filled only when none exist, so a later, longer frame list keeps the old
-		// array.
-		if (m_FixedDeltas.Length == 0)
+		// Deltas are filled when there are fewer than frames, as for none or a new, longer frame
+		// list; enough set deltas are kept.
+		if (m_FixedDeltas.Length < _SpriteNames.Count)
 		{
 			FixDeltas ();
 		}

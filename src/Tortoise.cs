@@ -67,6 +67,7 @@ public class Tortoise : MonoBehaviour
             switch (value)
             {
                 case State.Idle:
+                    App.MgrAudio.Stop("turtle_water_splash_loop");
                     m_Animator.Play("Idle");
                     // The ride timer restarts when the turtle docks. It counts only outside Idle.
                     m_FerryTime = 0f;

@@ -74,7 +74,7 @@ public class UnlockView : MonoBehaviour
 
     void InitLanguage()
     {
-        if (Application.systemLanguage == SystemLanguage.Chinese)
+        if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified)
         {
             _Chinese.SetActive(true);
             _English.SetActive(false);

@@ -77,6 +77,8 @@ public class Water : MonoBehaviour
 	/// removes must always happen in pairs.
 	/// </summary>
 	List<FloatingObject> _FloatingObjects = new List<FloatingObject>();
+	// Colliders of floating objects inside: an object stays registered while one of its own is in
+	List<Collider2D> _FloatingColliders = new List<Collider2D>();
 
 	// Splash FX
 	public GameObject m_Splash;
@@ -606,6 +608,8 @@ public class Water : MonoBehaviour
 				// Remove the Floating from the list
 				_FloatingObjects.Remove(_FloatingObjects[i]);
 
+				// The next one moved into this slot
+				i--;
 				continue;
 			}
 
@@ -654,6 +658,8 @@ public class Water : MonoBehaviour
 		// Get floating
 		FloatingObject 		floating = _collider.GetComponent<FloatingObject> ();
 
+		if (floating != null)	{ _FloatingColliders.Add (_collider); }
+
 		// Not registered yet
 		if (floating != null && !_FloatingObjects.Contains(floating))
 		{
@@ -669,8 +675,10 @@ public class Water : MonoBehaviour
 	{
 		// Get floating
 		FloatingObject 		floating = _collider.GetComponent<FloatingObject> ();
-		
-		if (floating != null)
+		_FloatingColliders.Remove (_collider);
+
+		// None of its colliders is left inside
+		if (floating != null && !_FloatingColliders.Exists (c => c && c.gameObject == _collider.gameObject))
 		{
 			// Remove the Rigidbody from the list
 			_Rigidbodies.Remove (_collider.rigidbody2D);

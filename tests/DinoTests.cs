@@ -205,22 +205,58 @@ public class DinoTests : World
         Assert.False(f);
     }
 
-    [Fact]
-    public void DragToMouth()
+    // NGUI's drags: the touch presses the food and moves from it to the dino's mouth.
+    void Feed(GameObject f)
     {
-        Level();
-        var f = Put(typeof(Food), 3);
         UICamera.lastWorldPosition = f.transform.position;
         UICamera.Notify(f, "OnPress", true);
-        // NGUI's drags: the touch moves from the food to the dino's mouth.
         foreach (var p in new[] { f.transform.position, D._MousePos.position })
         {
             UICamera.currentTouch.pos = Camera.main.WorldToScreenPoint(p);
             f.SendMessage("OnDrag", Vector2.zero);
         }
+    }
+
+    [Fact]
+    public void DragToMouth()
+    {
+        Level();
+        var f = Put(typeof(Food), 3);
+        Feed(f);
         Assert.Equal(S.Eat, D._State);
         Host.Run(0.42f);
         Assert.False(f);
+    }
+
+    // Control is taken mid-drag (the purchase view opens): the dino drops.
+    [Fact]
+    public void LockWhileDragged()
+    {
+        Level();
+        D.SendMessage("OnDragStart");
+        Find<MS_Exp>().Lock();
+        Assert.Equal(S.FallDown, D._State);
+        Assert.Equal(1, D.rigidbody2D.gravityScale);
+    }
+
+    // Dragged over soil and dropped onto the tortoise before it ever walked: it hops aboard.
+    [Fact]
+    public void DropOnTortoise()
+    {
+        Level();
+        var tt = Scenes.Make("Tortoise", null, typeof(Animator), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Tortoise));
+        tt.tag = "Tortoise";
+        tt.rigidbody2D.gravityScale = 0;
+        tt.transform.position = D.transform.position + new Vector3(1, 0);
+        Scenes.Make("Seat", tt.transform);
+        Scenes.Wake();
+        D.SendMessage("OnDragStart");
+        On("Soil");
+        D.SendMessage("OnDragEnd");
+        D.SendMessage("OnCollisionEnter2D", new Collision2D(tt.collider2D));
+        Host.Run(1);
+        Assert.Same(tt.transform, D.transform.parent);
+        Assert.Equal(Tortoise.State.WalkIdle, tt.GetComponent<Tortoise>()._State);
     }
 
     [Theory]
@@ -384,6 +420,21 @@ public class DinoTests : World
         Scenes.Tap(play);
         Assert.Empty(g.GetComponentsInChildren<Food>());
         Host.Run(3);
+        Scenes.Tap(play);
+        Assert.Single(g.GetComponentsInChildren<Food>());
+    }
+
+    // The first cake is dragged into the mouth before the button's second is up: it bakes again.
+    [Fact]
+    public void CakeEatenAtOnce()
+    {
+        Level();
+        var g = Oven();
+        var play = g.GetComponent<DanGao>()._Play;
+        Scenes.Tap(play);
+        Feed(g.GetComponentInChildren<Food>().gameObject);
+        Host.Run(1);
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         Scenes.Tap(play);
         Assert.Single(g.GetComponentsInChildren<Food>());
     }

@@ -109,9 +109,15 @@ public class LevelTests : World
         Stay(dd);
         Assert.True(dd._LeftHinge.limits.max == 90 && dd._RightHinge.limits.max == -90 && On("open_container_plastic"));
         Assert.Equal(3, body.gravityScale);
-        Host.Run(2);
+        Host.Run(1.5f);
+        Stay(dd);
+        Host.Run(0.5f);
         Assert.Equal(0, dd._LeftHinge.limits.max + dd._RightHinge.limits.max);
         Assert.Equal(1, body.gravityScale);
+        // Still inside: they open again and stay open their two seconds.
+        Stay(dd);
+        Host.Run(1.6f);
+        Assert.Equal(3, body.gravityScale);
         Assert.False(sw);
         Assert.Null(Source("wood_rotate"));
 
@@ -130,8 +136,11 @@ public class LevelTests : World
         Assert.Equal(3, tt.transform.position.x, 1);
         tt.SendMessage("OnFingerUp", Up());
         Assert.Equal(Tortoise.State.WalkIdle, tt._State);
+        // It reaches land still swimming under the finger.
+        tt.SendMessage("OnFingerDown", Down(1000));
         Hit(tt, land);
         Assert.True(tt._State == Tortoise.State.Idle && D.transform.parent == null && !body.isKinematic);
+        Assert.False(On("turtle_water_splash_loop"));
 
         Assert.False(uw.GetComponent<Animator>().enabled);
         Enter(uw);
@@ -433,7 +442,11 @@ public class LevelTests : World
         float v = w.m_Velocities[10] + w.m_Velocities[11];
         Enter(w.transform.GetChild(10), rock);
         Assert.Equal(v - 0.4f, w.m_Velocities[10] + w.m_Velocities[11], 3);
+        // A second collider of the body leaves the water while the first stays in.
+        BoxCollider2D second = fl.gameObject.AddComponent<BoxCollider2D>();
         Enter(w, fl);
+        Send(w, "OnTriggerEnter2D", second);
+        Send(w, "OnTriggerExit2D", second);
         fl.rigidbody2D.velocity = new Vector2(2, 0);
         Host.Run(0.5f);
         Assert.Equal(0, fl.rigidbody2D.velocity.y, 3);
@@ -483,6 +496,32 @@ public class LevelTests : World
         Assert.Equal("walk_2", sprite.spriteName);
         Host.Run(0.1f);
         Assert.Equal((name, hidden, playing), (sprite.spriteName, sa.m_IsHide, sa.m_IsPlaying));
+    }
+
+    // Played backward it wraps from the first frame to the last; a prefix with more frames plays them all.
+    [Fact]
+    public void SpriteAnimationFrames()
+    {
+        var atlas = New<UIAtlas>();
+        foreach (string n in new[] { "walk_1", "walk_2", "idle_1", "idle_2", "idle_3" })
+            atlas.spriteList.Add(new UISpriteData { name = n });
+        var sa = New<SpriteAnimation>(typeof(UISprite));
+        sa.m_Prefix = "walk_";
+        sa.m_AutoPlay = false;
+        sa.m_DefaultDelta = 0.09f;
+        UISprite sprite = sa.GetComponent<UISprite>();
+        sprite.atlas = atlas;
+        Go();
+        sa.Play(false);
+        var seen = new List<string>();
+        for (int i = 0; i < 4; i++, Host.Run(0.1f))
+            seen.Add(sprite.spriteName);
+        sa.m_NamePrefix = "idle_";
+        sa.Play();
+        for (int i = 0; i < 3; i++, Host.Run(0.1f))
+            seen.Add(sprite.spriteName);
+        Assert.Equal("walk_2 walk_1 walk_2 walk_1 idle_1 idle_2 idle_3", string.Join(" ", seen));
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]

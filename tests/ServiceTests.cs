@@ -201,6 +201,39 @@ public class ServiceTests : World, IClassFixture<AdServer>
         UnlockView._CountryCode = string.Empty;
     }
 
+    // The config download fails: with no config had before, the button goes away; a random
+    // config that leaves no app for this store, or lists none, opens an empty ad list.
+    [Theory]
+    [InlineData(false, 0)]
+    [InlineData(true, 2)]
+    [InlineData(true, 0)]
+    public void AdConfigFails(bool had, int max)
+    {
+        var item = new AdItemMessage { AppID = 102, RandomAd = true, AppleAdd = "itms-apps://itunes.apple.com/app/id900000102" };
+        AdView.Message = had ? new AdMessage { Type = 1, GoogleMaxNum = max, ADItemMessages = new List<AdItemMessage> { item } } : null;
+        IWebProxy proxy = HttpClient.DefaultProxy;
+        // Nothing listens on port 1.
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
+        try
+        {
+            Boot("Title");
+            AdButton ad = MakeAdButton();
+            Host.Run(0.2f);
+            Assert.Equal(had, ad != null);
+            if (had)
+            {
+                Scenes.Tap(ad._Button);
+                Host.Frame();
+                Assert.Empty(Find<AdView>().GetComponentsInChildren<AdItem>());
+            }
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+        }
+        finally
+        {
+            HttpClient.DefaultProxy = proxy;
+        }
+    }
+
     [Fact]
     public void NoNetwork()
     {

@@ -61,8 +61,9 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		internal static HashSet<KeyCode> s_Keys = new HashSet<KeyCode> ();
-		public static bool GetKey (KeyCode key) { return s_Keys.Contains (key); }
+		// The keys held, each with the frame it went down in.
+		internal static Dictionary<KeyCode, int> s_Keys = new Dictionary<KeyCode, int> ();
+		public static bool GetKeyDown (KeyCode key) { return s_Keys.TryGetValue (key, out int frame) && frame == Host.s_Frame; }
 	}
 
 	/// <summary>Kept in PlayerPrefs.json beside the program; read again after a Host.Reset, as on a new start.</summary>

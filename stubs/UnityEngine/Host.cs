@@ -78,7 +78,8 @@ namespace UnityEngine
 		/// <summary>Holds or lets go of a key.</summary>
 		public static void SetKey (KeyCode key, bool held)
 		{
-			if (held) Input.s_Keys.Add (key);
+			// A key taken goes down in the next frame.
+			if (held) Input.s_Keys.TryAdd (key, s_Frame + 1);
 			else Input.s_Keys.Remove (key);
 		}
 
