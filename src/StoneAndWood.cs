@@ -2,18 +2,18 @@ using UnityEngine;
 
 public class StoneAndWood : MonoBehaviour//自由落体的石头和木头
 {
-    bool flag = true;
+    bool m_CanCollapse = true;
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.transform.tag == "Dino"&&flag)
+        if (other.transform.tag == "Dino"&&m_CanCollapse)
         {
             if (other.gameObject.GetComponent<Dino>()._State == Dino.State.Drag)
             {
                 return;
             }
             // Cleared so that later triggers never collapse the pile a second time.
-            flag = false;
+            m_CanCollapse = false;
             App.MgrAudio.Play("wood_crash", false, 1, 1);
             foreach (Rigidbody2D body in GetComponentsInChildren<Rigidbody2D>())
             {
