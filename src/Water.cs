@@ -497,11 +497,11 @@ public class Water : MonoBehaviour
 			// The first and last 6 nodes are blended toward rest, fully pinned at the ends and
 			// weaker inward, e.g. node 3 keeps half its offset. The right end uses m_Tops[i], not
 			// m_Tops[last].
-			m_NodeYs[i] = (m_NodeYs[i] - m_Tops[i]) * (float)((float)i / cnt) + m_Tops[i];
+			m_NodeYs[i] = (m_NodeYs[i] - m_Tops[i]) * ((float)i / cnt) + m_Tops[i];
 			
 			int last = _NodeCount - i - 1;
 			
-			m_NodeYs[last] = (m_NodeYs[last] - m_Tops[i]) * (float)((float)i / cnt) + m_Tops[i];
+			m_NodeYs[last] = (m_NodeYs[last] - m_Tops[i]) * ((float)i / cnt) + m_Tops[i];
 		}
 	}
 
