@@ -76,7 +76,7 @@ public class Home : MonoBehaviour
         App.MgrTool.YieldMethod(0.5f, delegate()
         {
             m_PressLock = false;
-        }); ;
+        });
         if (this._Lock)
         {
             this._Lock = false;
