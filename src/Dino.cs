@@ -239,10 +239,6 @@ public class Dino : MonoBehaviour
 	public Vector3 _Direction {
 		get {	return m_Direction;	}
 		set{
-			float rotateZ = m_Transform.rotation.eulerAngles.z;	
-			if (rotateZ > 180) {
-				rotateZ -= 360;	
-			}
 			m_Direction = value;
 			// Facing is shown by flipping the x scale, so m_Direction.x must be +1 or -1 or the
 			// sprite gets scaled.
