@@ -120,14 +120,14 @@ public class NumLockView : MonoBehaviour
     /// <summary>
     /// Press scale gameobject level1.0
     /// </summary>
-    /// <param name="gameObject"></param>
+    /// <param name="go"></param>
     /// <param name="duration">按下按钮动画时间</param>
-    public void TweenPress(GameObject gameObject, float duration = 0.2f, float to = 1.2f)
+    public void TweenPress(GameObject go, float duration = 0.2f, float to = 1.2f)
     {
         // The scale is captured before the tween so the shrink-back returns to the original size.
-        var startScale = gameObject.transform.localScale;
-        TweenScale.Begin(gameObject, duration, startScale * to);
-        YieldMethod(delegate { TweenScale.Begin(gameObject, duration, startScale); }, 0.1f);
+        var startScale = go.transform.localScale;
+        TweenScale.Begin(go, duration, startScale * to);
+        YieldMethod(delegate { TweenScale.Begin(go, duration, startScale); }, 0.1f);
     }
 
     /// <summary>
