@@ -64,8 +64,8 @@ public class Car : MonoBehaviour {
                     TweenRotation.Begin(_Left, 1.0f, Quaternion.identity);
                     App.MgrAudio.Play("handle_turn");
                     App.MgrTool.YieldMethod(1.0f, delegate () {
-                        // The nested assignment sets m_State to UpToDown, and then this setter's
-                        // own closing assignment sets it to UpToDownPre again after the 1 second.
+                        // Once the handle has turned, the car sets off down: m_State becomes
+                        // UpToDown, after this setter set it to UpToDownPre a second earlier.
                         _State = State.UpToDown;
                     });
                     break;
