@@ -35,7 +35,7 @@ public class CameraFollow : MonoBehaviour
 			// Limit
 			_Limit = true;
 
-			// Equipment
+			// Screen aspect
 			m_MaxXAndY.x -= (camera.aspect - m_DefaultResolution.x / m_DefaultResolution.y) * camera.orthographicSize;
 
 			m_MinXAndY.x += (camera.aspect - m_DefaultResolution.x / m_DefaultResolution.y) * camera.orthographicSize;
